@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 
-using AOT;
 using LuaInterface;
 
 public static class ANativeRuntime

@@ -4,56 +4,9 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using LuaInterface;
-using AssetBundles;
 
 public partial class GameLuaInterface
 {
-    internal static LuaInterface.LuaL_Reg[] Lua_funcs = new[]
-    {
-            new LuaL_Reg("lua_wait_time", Lua_Wait_Time),
-            new LuaL_Reg("lua_utility_test", Lua_Utility_Test),
-            new LuaL_Reg("lua_simu_crash", SimuCrash),
-            new LuaL_Reg("lua_equals", Equals),
-            new LuaL_Reg("lua_pause_trigger", PauseTrigger),
-            new LuaL_Reg("lua_debug_instance", Lua_Utility_Debug_Instance),
-            new LuaL_Reg("lua_create_effect_temp", Lua_Utility_Create_Effect_Temp), 
-            new LuaL_Reg("lua_merge_obj", Lua_Utility_Merge_Object),
-            new LuaL_Reg("lua_new_path_finder", Lua_Create_Path_Finder),
-            //配表相关系统起始
-            // data
-            new LuaL_Reg("lua_set_entity_data", Lua_Set_Character_Data),
-            new LuaL_Reg("lua_set_entity_skill_dataex", Lua_Set_CharacterSkill_DataEx),
-            new LuaL_Reg("lua_set_entity_buff", Lua_Set_Buff_Data),
-            new LuaL_Reg("lua_load_config", Lua_Funcs_LoadConfigTable),
-            new LuaL_Reg("lua_set_scene_uiactive", Lua_Set_SceneUIActive),
-            // behavior
-            new LuaL_Reg("lua_set_ec_collider_radius", Lua_Set_EcColliderRadius),
-            new LuaL_Reg("lua_set_ec_collider_center", Lua_Set_EcColliderCenter),
-            new LuaL_Reg("lua_get_move_skill_properties", Lua_Get_MoveSkillProperties),
-            new LuaL_Reg("lua_get_moveskill_delaymovetime", Lua_Get_MoveSkillDelayMoveTime),
-            new LuaL_Reg("lua_stop_skill", Lua_Stop_Skill),
-            new LuaL_Reg("lua_stop_motion_effect", Lua_Stop_MotionEffect),
-            // bullet target
-            new LuaL_Reg("lua_is_bullet_vailid", Lua_Is_Bullet_Active),
-            new LuaL_Reg("lua_bullet_set_rotation", Lua_Bullet_Set_Rotation),
-            new LuaL_Reg("lua_get_bullettracking_spawnpos", Lua_Get_BulletTracking_SpawnPos),
-            // bullet
-            new LuaL_Reg("lua_is_valid", Lua_Is_Valid),
-            new LuaL_Reg("lua_common_leave", Lua_Common_Leave),
-            new LuaL_Reg("lua_common_leave_ex", Lua_Common_Leave_Ex),
-            new LuaL_Reg("lua_common_collision", Lua_Common_Collision),
-            new LuaL_Reg("lua_common_collision_ex", Lua_Common_Collision_Ex),
-            // scene 
-            new LuaL_Reg("lua_scene_leave", Lua_Funcs_SceneLeave),
-            new LuaL_Reg("lua_clear_loadcache", Lua_Funcs_ClearLoadCache),
-            new LuaL_Reg("lua_begin_scene_effect_mode", Lua_Funcs_BeginSceneEffectMode),
-            new LuaL_Reg("lua_destroy_scene_effect_mode", Lua_Funcs_DestroySceneEffectMode),
-            //发送消息系统起始
-            new LuaL_Reg("lua_fire_skillevent", Lua_Fire_SkillEvent),
-            new LuaL_Reg("lua_get_cur_codecersion", GetCurCodeVersion),
-            new LuaL_Reg("lua_change_hp_move_beh_param", ChangeHPMoveBehParam),
-    };
-
     private const int TableIndex = -10000;
 
     static Action<GameObject, string, object, object> CallMethod;
