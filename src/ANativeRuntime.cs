@@ -18,6 +18,10 @@ public static class ANativeRuntime
     public static extern void exp_init_UnityLog(Delegate_UnityLog func);
     [DllImport(IMPORT_NAME, EntryPoint = "exp_init_UnityException")]
     public static extern void exp_init_UnityException(Delegate_UnityException func);
+    [DllImport(IMPORT_NAME, EntryPoint = "exp_init_mbstowcs_converter")]
+    public static extern void exp_init_mbstowcs_converter(Delegate_mbstowcs_converter func);
+    [DllImport(IMPORT_NAME, EntryPoint = "exp_init_wcstombs_converter")]
+    public static extern void exp_init_wcstombs_converter(Delegate_wcstombs_converter func);
 
 
     [DllImport(IMPORT_NAME, EntryPoint = "exp_set_is_debugbuild")]
@@ -94,8 +98,10 @@ public static class ANativeRuntime
 
     private static void InitEncodingConvertor()
     {
-        exp_init_UnityLog(UnityLog);
-        exp_init_UnityException(UnityException);
+        exp_init_UnityLog(addRef(new Delegate_UnityLog(UnityLog)));
+        exp_init_UnityException(addRef(new Delegate_UnityException(UnityException)));
+        exp_init_mbstowcs_converter(addRef(new Delegate_mbstowcs_converter(MbsToWcsConverter)));
+        exp_init_wcstombs_converter(addRef(new Delegate_wcstombs_converter(WcsToMbsConverter)));
     }
 
 	/// <summary>
