@@ -161,6 +161,7 @@ public class UIScrollList : MonoBehaviour {
             itemObj.SetActive(true);
             UIScrollListItem li = itemObj.AddComponent<UIScrollListItem>();
             li.mItemIndex = realIdx * segment + j;
+            itemObj.AddComponent<UIScrollListEventListener>().mScrollList = this;
             // Vertical lists lay a cell's items left to right, horizontal ones top to bottom,
             // segmentSize apart.
             if (mVertical) {
@@ -193,6 +194,7 @@ public class UIScrollList : MonoBehaviour {
             itemObj.SetActive(true);
             UIScrollListItem li = itemObj.AddComponent<UIScrollListItem>();
             li.mItemIndex = realIdx * segment + j;
+            itemObj.AddComponent<UIScrollListEventListener>().mScrollList = this;
             if (mVertical) {
               mV3.x += segmentSize;
             } else {
