@@ -49,7 +49,7 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>Moves the content: the panel one way, its clip area back the other, so the view stays put.</summary>
-    public void MoveRelative(Vector3 d)
+    void MoveRelative(Vector3 d)
     {
         UIPanel p = panel;
         p.transform.localPosition = p.transform.localPosition + d;
