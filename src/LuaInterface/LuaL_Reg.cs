@@ -27,6 +27,7 @@ namespace LuaInterface
                 // isnill ends up false exactly when the global was nil. Only that newly made table
                 // is stored back as the global.
                 isnill = false;
+                LuaDLL.lua_pop(L, 1);
                 LuaDLL.lua_newtable(L);
             }
 
