@@ -55,8 +55,8 @@ public class LuaStateTests : IDisposable
         {
             lua.DoString("package.path = '" + root.Replace('\\', '/') + "/path/?.lua' got = require 'M.N'");
             Assert.Equal("cs", Global("got"));
-            lua.DoString("ok, err = pcall(require, 'Nope')");
-            Assert.Equal("false", lua.DoString("s = tostring(ok)") ? Global("s") : null);
+            lua.DoString("ok, err = pcall(require, 'Nope') ok = tostring(ok)");
+            Assert.Equal("false", Global("ok"));
             Assert.Contains("no file '" + Path.Combine(root, "Lua", "Nope.lua") + "'", Global("err"));
         }
         finally { Directory.Delete(root, true); }
