@@ -153,6 +153,11 @@ namespace UnityEngine
     public static class Debug
     {
         static readonly object s_Lock = new object();
+#if DEBUG
+        public static bool isDebugBuild { get { return true; } }
+#else
+        public static bool isDebugBuild { get { return false; } }
+#endif
         public static void Log(object message) { Write(LogType.Log, message); }
         public static void LogWarning(object message) { Write(LogType.Warning, message); }
         public static void LogError(object message) { Write(LogType.Error, message); }
