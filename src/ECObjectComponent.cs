@@ -63,7 +63,7 @@ public class ECObjectComponent : MonoBehaviour
         MoveBehavior cur = RunningHP(eSubType);
         if (cur != null && cur.skill && !bSkillMove)
         {
-            if (callback != null) callback(BehaviorFinishState.Interrupted);
+            End(callback, BehaviorFinishState.Interrupted);
             return;
         }
         MoveBehavior b = bReUse && cur != null ? cur : new MoveBehavior { hp = true };
@@ -80,7 +80,7 @@ public class ECObjectComponent : MonoBehaviour
         }
         Change(b, freefallDur, nFlyUpDown, destPos, speed, bSkillMove, bFreefallVertdown);
         if (b != cur) Run(eSubType, b);
-        else if (old != null) old(BehaviorFinishState.Clear);
+        else End(old, BehaviorFinishState.Clear);
     }
 
     /// <summary>Changes the running HP move of that subtype in place.</summary>
@@ -118,7 +118,17 @@ public class ECObjectComponent : MonoBehaviour
         MoveBehavior old;
         m_Behaviors.TryGetValue(eSubType, out old);
         m_Behaviors[eSubType] = b;
-        if (old != null && old.callback != null) old.callback(BehaviorFinishState.Interrupted);
+        if (old != null) End(old.callback, BehaviorFinishState.Interrupted);
+    }
+
+    /// <summary>Tells the callback how the behaviour ended; a debug build logs where the object stands.</summary>
+    void End(OnBehaviorFinsh callback, BehaviorFinishState state)
+    {
+        if (state != BehaviorFinishState.Clear && UnityDebugHelper.DebugBuildFlag)
+        {
+            Debug.Log(string.Format("{0}: move {1} at {2}", name, state, transform.position));
+        }
+        if (callback != null) callback(state);
     }
 
     void Update()
@@ -128,7 +138,7 @@ public class ECObjectComponent : MonoBehaviour
             MoveBehavior b;
             if (!m_Behaviors.TryGetValue(e.Key, out b) || b != e.Value || !Tick(b, Time.deltaTime)) continue;
             m_Behaviors.Remove(e.Key);
-            if (b.callback != null) b.callback(BehaviorFinishState.Finished);
+            End(b.callback, BehaviorFinishState.Finished);
         }
     }
 
@@ -166,9 +176,6 @@ public class ECObjectComponent : MonoBehaviour
     {
         List<MoveBehavior> all = m_Behaviors.Values.ToList();
         m_Behaviors.Clear();
-        foreach (MoveBehavior b in all)
-        {
-            if (b.callback != null) b.callback(BehaviorFinishState.Clear);
-        }
+        foreach (MoveBehavior b in all) End(b.callback, BehaviorFinishState.Clear);
     }
 }
