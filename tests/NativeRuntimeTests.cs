@@ -1,12 +1,30 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
+using UnityEngine;
 using Xunit;
 
 public class NativeRuntimeTests
 {
-    [DllImport("AzureMobile")]
-    static extern void setupAssetFILEWrapper(byte[] szPath);
+    static List<string> Init(string dataPath)
+    {
+        List<string> log = new List<string>();
+        Application.LogCallback cb = (text, stack, type) => log.Add(text);
+        string shipped = Application.dataPath;
+        Application.dataPath = dataPath;
+        Application.logMessageReceived += cb;
+        try { ANativeRuntime.Init(); }
+        finally { Application.logMessageReceived -= cb; Application.dataPath = shipped; }
+        return log;
+    }
+
+    [Fact]
+    public void InitLogsNonAsciiDataPathIntactThroughConverters()
+    {
+        string path = Path.Combine(Path.GetTempPath(), "数据 Données");
+        Assert.Contains("asset root: " + path, Init(path));
+    }
 
     static float[] Tone(int n)
     {
@@ -62,7 +80,7 @@ public class NativeRuntimeTests
                 AutoMove.exp_SetBitImagePixel(img, x, z, x != 3 || z == 0);
         Assert.True(AutoMove.exp_SaveBitImage(img, Path.Combine(dir, "movable.pbm")));
         AutoMove.exp_ReleaseBitImage(img);
-        setupAssetFILEWrapper(AFileWrapper.StringToAnsi(dir));
+        Init(dir);
 
         float w = 0, h = 0, sx = 0, sz = 0;
         Assert.True(AutoMove.exp_GetMovableMapSize(ref w, ref h));
