@@ -9,12 +9,6 @@ public class AdjustTests : IDisposable
     public AdjustTests() { GameBoot.Start(); }
     public void Dispose() { GameBoot.Stop(); }
 
-    static void SetGlobal(string name, object o)
-    {
-        LuaStatic.AddGameObject2Lua(wLua.L.L, o);
-        LuaDLL.lua_setglobal(wLua.L.L, name);
-    }
-
     [Fact]
     public void ScriptsReachTheStaticsThroughTheClassTable()
     {
@@ -36,8 +30,8 @@ public class AdjustTests : IDisposable
         Adjust adjust = new Adjust();
         AdjustEvent ev = new AdjustEvent("tok");
         string before = GameBoot.Eval("Debug.GetObjectCount()");
-        SetGlobal("a", adjust);
-        SetGlobal("e", ev);
+        GameBoot.SetGlobal("a", adjust);
+        GameBoot.SetGlobal("e", ev);
         GameBoot.Run("a.appToken = 't' a.logLevel = 3 e:setRevenue(1.5, 'EUR')");
         Assert.Equal("t|3|2", GameBoot.Eval("a.appToken .. '|' .. a.logLevel .. '|' .. (Debug.GetObjectCount() - " + before + ")"));
         Assert.Equal("t", adjust.appToken);

@@ -30,6 +30,13 @@ static class GameBoot
         Log(() => { if (!wLua.L.DoString(chunk)) throw new Exception("Lua failed"); }, LogType.Error);
     }
 
+    /// <summary>Hands the object to Lua as a handed-over object under a global name.</summary>
+    public static void SetGlobal(string name, object o)
+    {
+        LuaStatic.AddGameObject2Lua(wLua.L.L, o);
+        LuaDLL.lua_setglobal(wLua.L.L, name);
+    }
+
     /// <summary>The value of a Lua expression, through tostring.</summary>
     public static string Eval(string expression)
     {

@@ -8,12 +8,6 @@ public class GameStartTests : IDisposable
 {
     public void Dispose() { GameBoot.Stop(); }
 
-    static void SetGlobal(string name, object o)
-    {
-        LuaStatic.AddGameObject2Lua(wLua.L.L, o);
-        LuaDLL.lua_setglobal(wLua.L.L, name);
-    }
-
     [Fact]
     public void EntryPointRunsTheEntryScriptAndClosesTheState()
     {
@@ -34,8 +28,8 @@ public class GameStartTests : IDisposable
         Assert.Equal("8", GameBoot.Eval("GameUtil.GetCurCodeVersion()"));
 
         GameObject a = new GameObject("a"), b = new GameObject("b");
-        SetGlobal("a", a);
-        SetGlobal("b", b);
+        GameBoot.SetGlobal("a", a);
+        GameBoot.SetGlobal("b", b);
         Assert.Equal("true", GameBoot.Eval("GameUtil.Equals(a, a)"));
         Assert.Equal("false", GameBoot.Eval("GameUtil.Equals(a, b)"));
 

@@ -74,8 +74,7 @@ public class MoveTests : IDisposable
     [Fact]
     public void BadArgumentsRaiseLuaErrorsThatPcallCatches()
     {
-        LuaStatic.AddGameObject2Lua(wLua.L.L, new GameObject("plain"));
-        LuaDLL.lua_setglobal(wLua.L.L, "plain");
+        GameBoot.SetGlobal("plain", new GameObject("plain"));
         GameBoot.Run(@"f = function() end
             r = {}
             local function try(...) local ok, e = pcall(...) table.insert(r, tostring(ok) .. ':' .. tostring(e)) end
