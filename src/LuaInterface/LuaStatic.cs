@@ -37,7 +37,7 @@ namespace LuaInterface
                 LuaDLL.lua_pushvalue(L, i);
                 if (LuaDLL.lua_pcall(L, 1, 1, 0) != 0)
                 {
-                    throw new NavtiveLuaException();
+                    LuaDLL.lua_error(L);
                 }
                 if (i > 1) sb.Append('\t');
                 sb.Append(LuaDLL.lua_tostring(L, -1));
@@ -67,7 +67,7 @@ namespace LuaInterface
             if (LuaDLL.lua_gettop(L) < 1)
             {
                 LuaDLL.lua_pushstring(L, "bad argument #1 to 'pcall' (value expected)");
-                throw new NavtiveLuaException();
+                return LuaDLL.lua_error(L);
             }
             int status = LuaDLL.lua_pcall(L, LuaDLL.lua_gettop(L) - 1, LuaDLL.LUA_MULTRET, 0);
             LuaDLL.lua_pushboolean(L, status == 0);
@@ -112,7 +112,7 @@ namespace LuaInterface
             int n = LuaDLL.lua_gettop(L);
             if (!LoadFile(L, name) || LuaDLL.lua_pcall(L, 0, LuaDLL.LUA_MULTRET, 0) != 0)
             {
-                throw new NavtiveLuaException();
+                return LuaDLL.lua_error(L);
             }
             return LuaDLL.lua_gettop(L) - n;
         }
@@ -133,7 +133,7 @@ namespace LuaInterface
             {
                 string msg = LuaDLL.lua_tostring(L, -1);
                 LuaDLL.lua_pushstring(L, string.Format("error loading module '{0}' from file '{1}':\n\t{2}", name, path, msg));
-                throw new NavtiveLuaException();
+                return LuaDLL.lua_error(L);
             }
             return 1;
         }
@@ -294,7 +294,7 @@ namespace LuaInterface
             if (!LuaDLL.lua_isfunction(L, idx))
             {
                 LuaDLL.lua_pushstring(L, string.Format("bad argument #{0} (function expected, got {1})", idx, LuaDLL.lua_typename(L, idx)));
-                throw new NavtiveLuaException();
+                LuaDLL.lua_error(L);
             }
         }
 
