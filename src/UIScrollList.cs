@@ -425,19 +425,21 @@ public class UIScrollList : MonoBehaviour {
     mFirstCellIndex = itemStartIdx;
 
     int moveStep = itemStartIdx - mOldFirstCellIndex;
-    moveStep %= mListCells.Length;
 
-    // Forward: the first moveStep cells are refilled with the cells just past the pool's end, then
-    // rotated to the back. With a pool of 5, old start 2 and step 1, cell 0 gets cell 7 and moves
-    // last.
-    if (moveStep > 0) {
+    // A step of a whole pool or more refills every cell in place. Forward: the first moveStep cells
+    // are refilled with the cells just past the pool's end, then rotated to the back. With a pool of
+    // 5, old start 2 and step 1, cell 0 gets cell 7 and moves last.
+    if (Mathf.Abs(moveStep) >= mListCells.Length) {
+      updateItem(itemStartIdx, 0, mListCells.Length);
+      moveStep = 0;
+    } else if (moveStep > 0) {
       updateItem(mOldFirstCellIndex + mListCells.Length, 0, moveStep);
     } else if (moveStep < 0) {
       updateItem(mOldFirstCellIndex + moveStep,
           mListCells.Length + moveStep, -moveStep);
       moveStep = mListCells.Length + moveStep;
     }
-    if (moveStep == 0) {
+    if (itemStartIdx == mOldFirstCellIndex) {
       return;
     }
 
@@ -561,6 +563,9 @@ public class UIScrollList : MonoBehaviour {
   }
 
   void OnDestroy() {
+    if (mScroll != null) {
+      mScroll.GetComponent<UIPanel>().onClipMove -= OnClippingMoved;
+    }
     if (mTemplate != null) {
       Destroy(mTemplate);
     }

@@ -95,9 +95,30 @@ public class LuaStateTests : IDisposable
         Assert.Contains("callback: function failing", msg);
         LuaDLL.lua_settop(L, 0);
 
+        // No copy of the function below it, and a value below that is not a function.
+        LuaDLL.lua_pushinteger(L, 7);
+        LuaDLL.lua_getglobal(L, "failing");
+        Assert.False(lua.PCallWithFunctionInfo(0, 0));
+        Assert.Equal(2, LuaDLL.lua_gettop(L));
+        Assert.Contains("callback: function failing", LuaDLL.lua_tostring(L, -1));
+        LuaDLL.lua_settop(L, 1);
+        LuaDLL.lua_getglobal(L, "failing");
+        LuaDLL.lua_pushinteger(L, 1);
+        Assert.False(lua.PCallWithFunctionInfoAndProfile(1, 0));
+        Assert.Contains("callback: function failing", LuaDLL.lua_tostring(L, -1));
+        LuaDLL.lua_settop(L, 0);
+
         LuaDLL.lua_pushinteger(L, 3);
         Assert.Equal("not function", lua.GetFunctionInfo());
         Assert.Equal(0, LuaDLL.lua_gettop(L));
+    }
+
+    [Fact]
+    public void DisposeClosesTheState()
+    {
+        LuaState other = new LuaState();
+        other.Dispose();
+        Assert.Equal(IntPtr.Zero, other.L);
     }
 
     [Fact]

@@ -79,6 +79,16 @@ public class NguiTests : IDisposable
         Assert.Equal(new[] { 5, 6 }, got.Values.OrderBy(i => i));
         Assert.All(got, p => Assert.Equal(Index(p.Key), p.Value));
 
+        // A move of a whole pool or more refills every cell.
+        foreach (float dy in new[] { 500f, 700f })
+        {
+            got.Clear();
+            ScrollBy(list, dy);
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }.Select(i => i + list.getFirstIndex()), Pool(list).Select(Index).OrderBy(i => i));
+            Assert.All(Pool(list), t => Assert.Equal(Index(t), got[t]));
+        }
+        ScrollBy(list, -1200);
+
         GameObject clicked = null;
         list.onClick = go => clicked = go;
         Engine.Frame(0.1f);
@@ -106,6 +116,14 @@ public class NguiTests : IDisposable
         list.setFirstIndex(30);
         list.setCount(10);
         Assert.Equal(5, list.getFirstIndex());
+
+        // A destroyed list is no longer called when its panel moves on.
+        got.Clear();
+        UnityEngine.Object.Destroy(list.gameObject);
+        Engine.Frame(0f);
+        panel.localPosition = panel.localPosition - new Vector3(0, 300, 0);
+        panel.GetComponent<UIPanel>().clipOffset = new Vector2(0, 300);
+        Assert.Empty(got);
 
         // Two items a cell, 5 items: without trim the sixth slot is hidden, with trim it is passed on too.
         Dictionary<Transform, int> got2 = new Dictionary<Transform, int>();

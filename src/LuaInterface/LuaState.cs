@@ -183,6 +183,7 @@ require 'Types.Rect'
 
         public virtual void Dispose(bool dispose)
         {
+            Close();
         }
 
         public bool DoString(string chunk, bool popResult = true)
@@ -324,9 +325,14 @@ require 'Types.Rect'
         /// <returns></returns>
         public bool PCallWithFunctionInfo(int nArgs, int nResults)
         {
+            // A copy of the function is kept below it, since the call removes the function.
+            int funcIndex = LuaDLL.lua_gettop(L) - nArgs;
+            LuaDLL.lua_pushvalue(L, funcIndex);
+            LuaDLL.lua_insert(L, funcIndex);
             bool success = PCall(nArgs, nResults);
             if (success)
             {
+                LuaDLL.lua_remove(L, funcIndex);
                 return true;
             }
 
@@ -335,7 +341,6 @@ require 'Types.Rect'
             string errorMessage = LuaDLL.lua_tostring(L, -1);
             LuaDLL.lua_pop(L, 1);
 
-            LuaDLL.lua_pushvalue(L, -1);
             string functionInfo = GetFunctionInfo();
             errorMessage = string.Format("{0}\ncallback: {1}", errorMessage, functionInfo);
             LuaDLL.lua_pushstring(L, errorMessage);
@@ -347,7 +352,7 @@ require 'Types.Rect'
             int top = LuaDLL.lua_gettop(L);
             // The info is captured before PCall because the call removes the function from the
             // stack.
-            LuaDLL.lua_pushvalue(L, top - nArgs - 1);
+            LuaDLL.lua_pushvalue(L, top - nArgs);
             string functionInfo = GetFunctionInfo();
 
             bool success = PCall(nArgs, nResults);
