@@ -7,8 +7,6 @@ using LuaInterface;
 
 public partial class GameLuaInterface
 {
-    private const int TableIndex = -10000;
-
     static Action<GameObject, string, object, object> CallMethod;
     static Func<UnityEngine.Object, bool> CheckNull;
     static Comparison<TypeNameCount> CompareTypeNameCount;
@@ -103,12 +101,12 @@ public partial class GameLuaInterface
     [MonoPInvokeCallback(typeof(lua_CFunction))]
     static int SetResDelay(IntPtr L)
     {
-        // Parameter 1 is the simulated delay in seconds despite the variable name. Parameter 2
-        // decides whether cache hits are delayed as well.
-        double loadTimeLimit = LuaDLL.lua_tonumber(L, 1);
+        // Parameter 1 is the simulated delay in seconds. Parameter 2 decides whether cache hits are
+        // delayed as well.
+        double resDelay = LuaDLL.lua_tonumber(L, 1);
         bool resDelayOnCache = LuaDLL.lua_toboolean(L, 2);
 
-        m_resDelay = (float)loadTimeLimit;
+        m_resDelay = (float)resDelay;
         m_resDelayOnCache = resDelayOnCache;
         return 0;
     }
@@ -177,12 +175,9 @@ public partial class GameLuaInterface
         }
 
         LuaDLL.lua_pushvalue(L, 2);
-        // TableIndex is the Lua registry pseudo-index (-10000 in Lua 5.1). The registry keeps the
-        // callback function alive after this call returns, until the load completes and the
-        // reference is released.
-        int callbackRef = LuaDLL.luaL_ref(L, TableIndex);
-
-        string callbackRefInfo = string.Empty;
+        // The registry keeps the callback function alive after this call returns, until the load
+        // completes and the reference is released.
+        int callbackRef = LuaDLL.luaL_ref(L, LuaIndexes.LUA_REGISTRYINDEX);
 
         Action<UnityEngine.Object> callback = (UnityEngine.Object asset) =>
         {
@@ -195,8 +190,8 @@ public partial class GameLuaInterface
             // The function is fetched and its registry slot released before the call. Each
             // reference is therefore used once, and a second invocation of this callback would
             // find nil and return early.
-            LuaDLL.lua_rawgeti(L, TableIndex, callbackRef);
-            LuaDLL.luaL_unref(L, TableIndex, callbackRef);
+            LuaDLL.lua_rawgeti(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
+            LuaDLL.luaL_unref(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
 
             if (LuaDLL.lua_isnil(L, -1))
             {
@@ -209,7 +204,6 @@ public partial class GameLuaInterface
             LuaDLL.lua_pushvalue(L, -1);
             if (asset != null)
             {
-                string classname = asset.GetType().Name;
                 LuaStatic.AddGameObject2Lua(L, asset);
             }
             else
@@ -324,7 +318,6 @@ public partial class GameLuaInterface
 
         if (asset != null)
         {
-            string classname = asset.GetType().Name;
             LuaStatic.AddGameObject2Lua(L, asset);
         }
         else
@@ -382,7 +375,7 @@ public partial class GameLuaInterface
         // The value at nCallBackIndex is copied and then referenced because luaL_ref pops the top
         // of the stack. The original argument slot is left untouched.
         LuaDLL.lua_pushvalue(L, nCallBackIndex);
-        int callbackRef = LuaDLL.luaL_ref(L, TableIndex);
+        int callbackRef = LuaDLL.luaL_ref(L, LuaIndexes.LUA_REGISTRYINDEX);
 
         return new OnBehaviorFinsh(delegate(BehaviorFinishState FinishState)
         {
@@ -395,12 +388,12 @@ public partial class GameLuaInterface
             // is released first so it cannot fire twice.
             if(FinishState == BehaviorFinishState.Clear)
             {
-                LuaDLL.luaL_unref(L, TableIndex, callbackRef);
+                LuaDLL.luaL_unref(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
             }
             else
             {
-                LuaDLL.lua_rawgeti(L, TableIndex, callbackRef);
-                LuaDLL.luaL_unref(L, TableIndex, callbackRef);
+                LuaDLL.lua_rawgeti(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
+                LuaDLL.luaL_unref(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
 
                 LuaDLL.lua_pushinteger(L, (int)FinishState);
                 wLua.L.Call(1);
@@ -414,7 +407,7 @@ public partial class GameLuaInterface
         // This takes the same registry reference as the finish callback, but the reference is kept
         // across ticks and released only when bEnd is true.
         LuaDLL.lua_pushvalue(L, nCallBackIndex);
-        int callbackRef = LuaDLL.luaL_ref(L, TableIndex);
+        int callbackRef = LuaDLL.luaL_ref(L, LuaIndexes.LUA_REGISTRYINDEX);
 
         return new OnBehaviorTick(delegate(bool bEnd)
         {
@@ -427,10 +420,10 @@ public partial class GameLuaInterface
             // boolean, where nil or a missing result counts as false.
             if (bEnd)
             {
-                LuaDLL.luaL_unref(L, TableIndex, callbackRef);
+                LuaDLL.luaL_unref(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
                 return false;
             }
-            LuaDLL.lua_rawgeti(L, TableIndex, callbackRef);
+            LuaDLL.lua_rawgeti(L, LuaIndexes.LUA_REGISTRYINDEX, callbackRef);
             wLua.L.Call(0);
             bool boRet = LuaDLL.lua_toboolean(L, -1);
             LuaDLL.lua_pop(L, 1);
