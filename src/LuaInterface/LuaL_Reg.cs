@@ -20,13 +20,12 @@ namespace LuaInterface
         /// </summary>
         public static void LuaL_SetFuncs(IntPtr L, string package, LuaL_Reg[] funcs)
         {
-            bool isnill = true;
+            bool exists = true;
             LuaDLL.lua_getglobal(L, package);
             if (LuaDLL.lua_isnil(L, -1))
             {
-                // isnill ends up false exactly when the global was nil. Only that newly made table
-                // is stored back as the global.
-                isnill = false;
+                // Only a newly made table is stored back as the global.
+                exists = false;
                 LuaDLL.lua_pop(L, 1);
                 LuaDLL.lua_newtable(L);
             }
@@ -37,7 +36,7 @@ namespace LuaInterface
                 LuaDLL.lua_setfield(L, -2, funcs[i].name);
             }
 
-            if (!isnill)
+            if (!exists)
             {
                 LuaDLL.lua_setglobal(L, package);
             }

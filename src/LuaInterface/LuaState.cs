@@ -36,31 +36,31 @@ namespace LuaInterface
             LuaDLL.wlua_init(L);
             LuaDLL.lua_pushstring(L, "LUAINTERFACE LOADED");
             LuaDLL.lua_pushboolean(L, true);
-            LuaDLL.lua_settable(L, (int)LuaIndexes.LUA_REGISTRYINDEX);
+            LuaDLL.lua_settable(L, LuaIndexes.LUA_REGISTRYINDEX);
 
             panicCallback = LuaStatic.panic;
             LuaDLL.lua_atpanic(L, panicCallback);
 
             warnFunction = LuaStatic.warn;
             LuaDLL.lua_pushcfunction(L, warnFunction);
-            LuaDLL.lua_setfield(L, (int)LuaIndexes.LUA_GLOBALSINDEX, "warn");
+            LuaDLL.lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, "warn");
 
             printFunction = LuaStatic.print;
 
             LuaDLL.lua_pushcfunction(L, printFunction);
-            LuaDLL.lua_setfield(L, (int)LuaIndexes.LUA_GLOBALSINDEX, "print");
+            LuaDLL.lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, "print");
 
             pcallFunction = LuaStatic.pcall;
             LuaDLL.lua_pushcfunction(L, pcallFunction);
-            LuaDLL.lua_setfield(L, (int)LuaIndexes.LUA_GLOBALSINDEX, "pcall");
+            LuaDLL.lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, "pcall");
 
             loadfileFunction = LuaStatic.loadfile;
             LuaDLL.lua_pushcfunction(L, loadfileFunction);
-            LuaDLL.lua_setfield(L, (int)LuaIndexes.LUA_GLOBALSINDEX, "loadfile");
+            LuaDLL.lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, "loadfile");
 
             dofileFunction = LuaStatic.dofile;
             LuaDLL.lua_pushcfunction(L, dofileFunction);
-            LuaDLL.lua_setfield(L, (int)LuaIndexes.LUA_GLOBALSINDEX, "dofile");
+            LuaDLL.lua_setfield(L, LuaIndexes.LUA_GLOBALSINDEX, "dofile");
 
             LuaDLL.lua_pushcfunction(L, LuaStatic.errorFunc_traceback);
             // luaL_ref pops the traceback function and stores it in the registry. Call and PCall
@@ -73,7 +73,7 @@ namespace LuaInterface
                 // Runs mtindex2, which defines the global createcstable that every SetMtLink
                 // calls. If this fails, the constructor returns early and the Debug functions and
                 // the C# loader are never installed.
-                if (LuaDLL.lua_pcall(L, 0, -1, 0) != 0)
+                if (LuaDLL.lua_pcall(L, 0, LuaDLL.LUA_MULTRET, 0) != 0)
                 {
                     Debug.Log("Init mtindex error");
                     return;
@@ -99,7 +99,7 @@ namespace LuaInterface
             LuaDLL.lua_pushcfunction(L, loaderFunction);
 
             //loader lib from c#
-            int loaderFunctionRef = LuaDLL.lua_gettop(L);
+            int loaderFunctionIndex = LuaDLL.lua_gettop(L);
             LuaDLL.lua_getfield(L, LuaIndexes.LUA_GLOBALSINDEX, "package");
             LuaDLL.lua_getfield(L, -1, "loaders");
             int loadersTable = LuaDLL.lua_gettop(L);
@@ -109,14 +109,14 @@ namespace LuaInterface
             // Shifts package.loaders up one slot, working from the top down so no entry is
             // overwritten before it is copied. With 4 searchers the moves are 4→5, 3→4, 2→3, 1→2,
             // and slot 1 then takes the C# loader, which require tries first.
-            for (int i = length + 1; i > 0x1; i--)
+            for (int i = length + 1; i > 1; i--)
             {
-                LuaDLL.lua_rawgeti(L, loadersTable, i - 0x1);
+                LuaDLL.lua_rawgeti(L, loadersTable, i - 1);
                 LuaDLL.lua_rawseti(L, loadersTable, i);
             }
 
-            LuaDLL.lua_pushvalue(L, loaderFunctionRef);
-            LuaDLL.lua_rawseti(L, loadersTable, 0x1);
+            LuaDLL.lua_pushvalue(L, loaderFunctionIndex);
+            LuaDLL.lua_rawseti(L, loadersTable, 1);
 
             // Drops the loader, package, the loaders table and any chunk results, so the state
             // starts with an empty stack.
@@ -200,7 +200,7 @@ require 'Types.Rect'
 
             if (LuaStatic.loadbuffer(L, chunk, chunkName) == 0)
             {
-                if (!PCall(0, -1))
+                if (!PCall(0, LuaDLL.LUA_MULTRET))
                 {
                     // PCall has already logged this message, so popping it is all that is needed
                     // to restore the old top.
