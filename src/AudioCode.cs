@@ -37,11 +37,11 @@ public static class AudioCode
         GCHandle handle = GCHandle.Alloc(samples, GCHandleType.Pinned);
         uint resultSize = AudioCode_CalcCompressSize(handle.AddrOfPinnedObject(), (uint)samples.Length, mode);
         var result = new byte[resultSize];
-        GCHandle han2 = GCHandle.Alloc(result, GCHandleType.Pinned);
+        GCHandle resultHandle = GCHandle.Alloc(result, GCHandleType.Pinned);
         uint realSize = (uint)result.Length;
-        var state = AudioCode_Compress(handle.AddrOfPinnedObject(), offsetOfByte, (uint)samples.Length, han2.AddrOfPinnedObject(), ref realSize, mode);
+        var state = AudioCode_Compress(handle.AddrOfPinnedObject(), offsetOfByte, (uint)samples.Length, resultHandle.AddrOfPinnedObject(), ref realSize, mode);
         handle.Free();
-        han2.Free();
+        resultHandle.Free();
         if (state == false)
                return null;
         return result;
@@ -54,10 +54,10 @@ public static class AudioCode
     {
         uint resultSize = AudioCode_CalcCompressSize(samples, samplesCount, mode);
         byte[] result = new byte[resultSize];
-        GCHandle han2 = GCHandle.Alloc(result, GCHandleType.Pinned);
+        GCHandle resultHandle = GCHandle.Alloc(result, GCHandleType.Pinned);
         uint realSize = (uint)result.Length;
-        var state = AudioCode_Compress_PCM(samples, offsetOfByte, samplesCount, han2.AddrOfPinnedObject(), ref realSize, mode);
-        han2.Free();
+        var state = AudioCode_Compress_PCM(samples, offsetOfByte, samplesCount, resultHandle.AddrOfPinnedObject(), ref realSize, mode);
+        resultHandle.Free();
         if (state == false)
             return null;
         return result;
@@ -73,11 +73,11 @@ public static class AudioCode
         //解压的文件大小
         decodeSize = AudioCode_CalcDecompressSize(handle.AddrOfPinnedObject(), (uint)compressedData.Length);
         float[] result = new float[decodeSize];
-        GCHandle han2 = GCHandle.Alloc(result, GCHandleType.Pinned);
+        GCHandle resultHandle = GCHandle.Alloc(result, GCHandleType.Pinned);
         uint realSize = decodeSize;
-        var state = AudioCode_Decompress(handle.AddrOfPinnedObject(), (uint)compressedData.Length, han2.AddrOfPinnedObject(), ref realSize);
+        var state = AudioCode_Decompress(handle.AddrOfPinnedObject(), (uint)compressedData.Length, resultHandle.AddrOfPinnedObject(), ref realSize);
         handle.Free();
-        han2.Free();
+        resultHandle.Free();
         if (state == false)
             return null;
         float_denoise(result, 8000, 160);  // 去抖动, use default value for audio (8k/160)

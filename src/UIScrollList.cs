@@ -209,7 +209,7 @@ public class UIScrollList : MonoBehaviour {
     // its top at the first cell's top.
     if (mWidget) {
       if (mVertical) {
-        int w = (int)(count * CellSize);
+        int w = count * CellSize;
         mWidget.height = w;
         mV3 = Vector3.zero;
         mV3.y = -(w - CellSize) / 2;

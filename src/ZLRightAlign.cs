@@ -9,7 +9,7 @@ using UnityEngine;
 public class ZLRightAlign : MonoBehaviour {
 	private UIWidget host;
 	private Camera uiCamera;
-	private UIProgressBar processBar;
+	private UIProgressBar progressBar;
 	private int oldWidth;
 	// Use this for initialization
 	void Start () {
@@ -18,7 +18,7 @@ public class ZLRightAlign : MonoBehaviour {
 		{
 			uiCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 		}
-		processBar = NGUITools.FindInParents<UIProgressBar> (gameObject);
+		progressBar = NGUITools.FindInParents<UIProgressBar> (gameObject);
 	}
 	
 	// Update is called once per frame
@@ -45,13 +45,13 @@ public class ZLRightAlign : MonoBehaviour {
 		if(newWidth != oldWidth) 
 		{
 			oldWidth = newWidth;
-			host.width =(int) localAlignPos.x;
+			host.width = newWidth;
 
 			//刷新
-			if(processBar != null)
+			if(progressBar != null)
 			{
 				// Redraws the progress bar so its fill follows the new width.
-				processBar.ForceUpdate();
+				progressBar.ForceUpdate();
 			}
 		}
 	}
